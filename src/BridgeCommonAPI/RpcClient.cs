@@ -18,7 +18,7 @@ namespace BridgeCommonAPI
     public class RpcClient
     {
         private const int ConnectTimeoutMilliseconds = 1000;
-        private const int ConnectionBroken = 6;
+        private static readonly int connectionBroken = ErrorParser.ServiceApplicationErrorCode(6);
         private static readonly ConcurrentDictionary<string, RpcClient> clients = new ConcurrentDictionary<string, RpcClient>();
 
         private readonly string endpointName;
@@ -59,7 +59,7 @@ namespace BridgeCommonAPI
                 catch (Exception e) when (e is TimeoutException || e is IOException)
                 {
                     stream.Dispose();
-                    return ConnectionBrokenResult().Status;
+                    return connectionBroken;
                 }
                 pipe = stream;
                 writer = new StreamWriter(stream) { AutoFlush = true };
@@ -171,7 +171,7 @@ namespace BridgeCommonAPI
 
         private static RpcClientResult ConnectionBrokenResult()
         {
-            return new RpcClientResult() { Status = ErrorParser.ServiceApplicationErrorCode(ConnectionBroken) };
+            return new RpcClientResult() { Status = connectionBroken };
         }
     }
 }
