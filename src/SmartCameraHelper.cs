@@ -116,12 +116,11 @@ namespace Ixvevo.Bridge.Client.SDKs.SmartCameraSdk
             string fwVersion = fullData.Substring(32, 16);
             string appVersion = fullData.Substring(48, 16);
 
-            // Each field is cut at its first NUL. A field with no NUL in its 16 bytes gives
-            // IndexOf -1, and Remove(-1) throws ArgumentOutOfRangeException.
-            VersionInfo versionInfo = new VersionInfo { DllVersion = dllVersion.Remove(dllVersion.IndexOf('\0')),
-                                                        DrvVersion = drvVersion.Remove(drvVersion.IndexOf('\0')),
-                                                        FwVersion = fwVersion.Remove(fwVersion.IndexOf('\0')), 
-                                                        AppVersion = appVersion.Remove(appVersion.IndexOf('\0')) };
+            // Each field is cut at its first NUL; a field with no NUL in its 16 bytes is kept whole.
+            VersionInfo versionInfo = new VersionInfo { DllVersion = dllVersion.Split('\0')[0],
+                                                        DrvVersion = drvVersion.Split('\0')[0],
+                                                        FwVersion = fwVersion.Split('\0')[0], 
+                                                        AppVersion = appVersion.Split('\0')[0] };
 
             return versionInfo;
         }

@@ -82,6 +82,8 @@ namespace SmartCameraSdk.Tests
         {
             VersionInfo version = await SmartCameraHelper.GetSdkVersion();
             Assert.Equal(new[] { "1.2.0.7", "3.1.4", "0.9.12", "2.0.1" }, new[] { version.DllVersion, version.DrvVersion, version.FwVersion, version.AppVersion });
+            service.Versions = new[] { "1.2.0.7", "3.1.4", "0.9.12.2026.1213", "2.0.1" };
+            Assert.Equal("0.9.12.2026.1213", (await SmartCameraHelper.GetSdkVersion()).FwVersion);
         }
 
         [Fact]

@@ -25,8 +25,6 @@ namespace SmartCameraService
         private const int InvalidReminderTime = 0x00020100;
         private const int InvalidMediumDistance = 0x00020300;
 
-        private static readonly string[] Versions = { "1.2.0.7", "3.1.4", "0.9.12", "2.0.1" };
-
         private readonly string usageFile;
         private readonly ushort[] usage = new ushort[42];
         private readonly object sync = new object();
@@ -45,6 +43,11 @@ namespace SmartCameraService
         /// How many status values GET_M1_STATUS answers; an older service answers 14.
         /// </summary>
         public int StatusValueCount { get; set; } = 17;
+
+        /// <summary>
+        /// The DLL, driver, firmware and app versions; each is sent in 16 bytes, NUL-padded.
+        /// </summary>
+        public string[] Versions { get; set; } = { "1.2.0.7", "3.1.4", "0.9.12", "2.0.1" };
 
         public CameraService(string usageFile)
         {
