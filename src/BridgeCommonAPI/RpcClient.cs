@@ -5,6 +5,7 @@ using System.IO.Pipes;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.Error;
+using Ixvevo.Bridge.Client.SDKs.SmartCameraSdk.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -18,7 +19,6 @@ namespace BridgeCommonAPI
     public class RpcClient
     {
         private const int ConnectTimeoutMilliseconds = 1000;
-        private static readonly int connectionBroken = ErrorParser.ServiceApplicationErrorCode(6);
         private static readonly ConcurrentDictionary<string, RpcClient> clients = new ConcurrentDictionary<string, RpcClient>();
 
         private readonly string endpointName;
@@ -59,7 +59,7 @@ namespace BridgeCommonAPI
                 catch (Exception e) when (e is TimeoutException || e is IOException)
                 {
                     stream.Dispose();
-                    return connectionBroken;
+                    return SmartCameraErrors.ConnectionBroken;
                 }
                 pipe = stream;
                 writer = new StreamWriter(stream) { AutoFlush = true };
@@ -171,7 +171,7 @@ namespace BridgeCommonAPI
 
         private static RpcClientResult ConnectionBrokenResult()
         {
-            return new RpcClientResult() { Status = connectionBroken };
+            return new RpcClientResult() { Status = SmartCameraErrors.ConnectionBroken };
         }
     }
 }
